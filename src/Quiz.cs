@@ -153,6 +153,27 @@ namespace QuizGame {
     }
   }
 
+  class Quiz {
+    /// <summary>
+    /// The loaded questions; QuizStart copies this list, so loading replaces it for the next quiz.
+    /// </summary>
+    public static List<QuizItem> CurrentList = new List<QuizItem>();
+
+    /// <summary>
+    /// Reads one question a line, split into question and answer at the first '|'; a line without
+    /// '|' is skipped.
+    /// </summary>
+    public static void Load(string path) {
+      List<QuizItem> list = new List<QuizItem>();
+      foreach (string line in File.ReadAllLines(path)) {
+        int split = line.IndexOf('|');
+        if (split > -1)
+          list.Add(new QuizItem(line.Substring(0, split), line.Substring(split + 1)));
+      }
+      CurrentList = list;
+    }
+  }
+
   class QuizUser {
     public string Guid;
     public string Name;
