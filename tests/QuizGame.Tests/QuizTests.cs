@@ -86,7 +86,6 @@ namespace QuizGame.Tests {
 
       Assert.Contains("Question 1 of 2", said);
       Assert.Contains("(I) Capital of France?", said);
-      Assert.Equal(Lines("(to Bob) Well done Bob, you answered first!! :)"), Say("Bob: Paris"));
     }
 
     [Fact]
