@@ -94,49 +94,49 @@ namespace QuizGame {
       try {
         XmlWriterSettings settings = new XmlWriterSettings();
         settings.Indent = true;
-        XmlWriter write = XmlWriter.Create(Callisto.DataPath + "strings.xml", settings);
-        write.WriteStartDocument();
-        write.WriteStartElement("strings");
-        foreach (string gram in lines) {
-          write.WriteStartElement("item");
-          write.WriteElementString("value", Convert.ToBase64String(Encoding.UTF8.GetBytes(gram)));
-          write.WriteEndElement();
-        }
+        using (XmlWriter write = XmlWriter.Create(Callisto.DataPath + "strings.xml", settings)) {
+          write.WriteStartDocument();
+          write.WriteStartElement("strings");
+          foreach (string gram in lines) {
+            write.WriteStartElement("item");
+            write.WriteElementString("value", Convert.ToBase64String(Encoding.UTF8.GetBytes(gram)));
+            write.WriteEndElement();
+          }
 
-        write.WriteEndElement();
-        write.WriteEndDocument();
-        write.Flush();
-        write.Close();
+          write.WriteEndElement();
+          write.WriteEndDocument();
+          write.Flush();
+          write.Close();
+        }
       } catch {
       }
     }
 
     private static void LoadXML() {
       try {
-        FileStream fs = new FileStream(Callisto.DataPath + "strings.xml", FileMode.Open);
-        XmlReader reader = XmlReader.Create(new StreamReader(fs));
+        using (FileStream fs = new FileStream(Callisto.DataPath + "strings.xml", FileMode.Open))
+        using (XmlReader reader = XmlReader.Create(new StreamReader(fs))) {
+          reader.MoveToContent();
 
-        reader.MoveToContent();
+          XmlReader rs = null;
 
-        XmlReader rs = null;
-
-        rs = reader.ReadSubtree();
-        rs.ReadToFollowing("strings");
-
-        int count = 0;
-
-        // Decoded values are stored by position, so the first item replaces message 0 and so on; a
-        // file with fewer items leaves the later defaults in place.
-        while (reader.ReadToFollowing("item")) {
           rs = reader.ReadSubtree();
-          rs.ReadToFollowing("value");
-          lines[count++] = Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadElementContentAsString()));
+          rs.ReadToFollowing("strings");
+
+          int count = 0;
+
+          // Decoded values are stored by position, so the first item replaces message 0 and so on; a
+          // file with fewer items leaves the later defaults in place.
+          while (reader.ReadToFollowing("item")) {
+            rs = reader.ReadSubtree();
+            rs.ReadToFollowing("value");
+            lines[count++] = Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadElementContentAsString()));
+          }
+
+          reader.Close();
+          fs.Flush();
+          fs.Close();
         }
-
-        reader.Close();
-        fs.Flush();
-        fs.Close();
-
       } catch {
       }
     }
