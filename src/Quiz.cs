@@ -97,9 +97,9 @@ namespace QuizGame {
         using (XmlWriter write = XmlWriter.Create(Callisto.DataPath + "strings.xml", settings)) {
           write.WriteStartDocument();
           write.WriteStartElement("strings");
-          foreach (string gram in lines) {
+          foreach (string line in lines) {
             write.WriteStartElement("item");
-            write.WriteElementString("value", Convert.ToBase64String(Encoding.UTF8.GetBytes(gram)));
+            write.WriteElementString("value", Convert.ToBase64String(Encoding.UTF8.GetBytes(line)));
             write.WriteEndElement();
           }
 
@@ -238,22 +238,22 @@ namespace QuizGame {
     }
 
     private void PrintHint(IUser userobj) {
-      string quest = QuizQuestions[QuizPosition].Answer;
+      string answer = QuizQuestions[QuizPosition].Answer;
       // Picks one random non-space position and reveals only that character, keeping spaces and
       // masking the rest with *; for example, "red fox" with position 4 gives "*** f**".
-      int ran = (int)Math.Floor(QuizRandom.NextDouble() * quest.Length);
+      int position = (int)Math.Floor(QuizRandom.NextDouble() * answer.Length);
 
-      while (quest[ran] == ' ') {
-        ran = (int)Math.Floor(QuizRandom.NextDouble() * quest.Length);
+      while (answer[position] == ' ') {
+        position = (int)Math.Floor(QuizRandom.NextDouble() * answer.Length);
       }
 
-      string gen = "";
+      string hint = "";
 
-      for (int i = 0; i < quest.Length; i++) {
-        if (i == ran) gen += quest[i];
-        else gen += (quest[i] == ' ') ? " " : "*";
+      for (int i = 0; i < answer.Length; i++) {
+        if (i == position) hint += answer[i];
+        else hint += (answer[i] == ' ') ? " " : "*";
       }
-      Callisto.Print(userobj, StringTemplate.GetString(3).Replace("+h", gen));
+      Callisto.Print(userobj, StringTemplate.GetString(3).Replace("+h", hint));
     }
 
     private void PrintQuestion() {
