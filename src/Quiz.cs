@@ -118,9 +118,7 @@ namespace QuizGame {
         using (XmlReader reader = XmlReader.Create(new StreamReader(fs))) {
           reader.MoveToContent();
 
-          XmlReader rs = null;
-
-          rs = reader.ReadSubtree();
+          XmlReader rs = reader.ReadSubtree();
           rs.ReadToFollowing("strings");
 
           int count = 0;
